@@ -1185,11 +1185,11 @@ namespace PersonalDocumentManage
             int index = DataGridDetail.SelectedIndex;
             if (index >= 0 && new FileInfo(lstData[index].FullPath).Exists)
             {
-                TextInput subWindow = new TextInput();
-                subWindow.TransfEvent += new TextInput.TransfDelegate(funcOnFileRename);
+                DialogInput subWindow = new DialogInput();
+                subWindow.TransfEvent += new DialogInput.TransfDelegate(funcOnFileRename);
                 string title = this.TryFindResource("menuRename") as string;
                 subWindow.Title = title;
-                subWindow.text = lstData[index].Name;
+                subWindow.inputString = lstData[index].Name;
                 subWindow.ShowDialog();
             }
         }
@@ -1202,18 +1202,17 @@ namespace PersonalDocumentManage
             string path = lstData[index].getFullPath();
             string name = lstData[index].Name;
             string path_in_db = lstData[index].getPathInDb();
-            // Replaces every occurrence of the old name in the path, not only the last segment, so
-            // a folder whose name contains the file name is renamed in the string too; e.g.
-            // "D:/a/a/a" renamed to "b" gives "D:/b/b/b".
-            string pathNew = path.Replace(name, txt);
+            // Only the last segment is replaced, so a folder whose name contains the file name
+            // keeps it; e.g. "D:/a/a/a" renamed to "b" gives "D:/a/a/b".
+            string pathNew = path.Substring(0, path.Length - name.Length) + txt;
             bool relativePath = lstData[index].relativePath;
             FileInfo fileRename = new FileInfo(lstData[index].FullPath);
             // The file is moved before the database row is updated, so if MoveTo throws, the row
             // still holds the old path and stays consistent with disk.
             fileRename.MoveTo(pathNew);
             // Replaces the row object so Name, Extension and the date strings are re-read from the
-            // renamed file.
-            lstData[index] = new clsData(fileRename.FullName, relativePath);
+            // renamed file; the constructor takes the path in its stored form.
+            lstData[index] = new clsData(relativePath ? Glb.getRelativePath(fileRename.FullName) : fileRename.FullName, relativePath);
             // The like-search on the bare name narrows the rows; the exact match against
             // path_in_db below picks the one row to rewrite, and the loop stops after the first
             // hit.
@@ -1260,7 +1259,7 @@ namespace PersonalDocumentManage
                 {
                     // The database row is deleted before the file; if the file delete then fails,
                     // the labels are already gone.
-                    Glb.tableFileInformation.funcDelete(Glb.columnFileInformationFullPath, lstData[index].FullPath);
+                    Glb.tableFileInformation.funcDelete(Glb.columnFileInformationFullPath, lstData[index].getPathInDb());
                     try
                     {
                         fileInfo.Delete();

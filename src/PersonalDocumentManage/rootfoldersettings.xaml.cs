@@ -146,9 +146,13 @@ namespace PersonalDocumentManage
 				return;
 			}
 
-			// The list box shows full paths, so this is the expanded path, not the stored relative
-			// one.
+			// The list box shows full paths; a relative row and its files' rows are stored relative
+			// to the library, so the shown path is turned back into that form.
 			string folderDelete = listboxRootFolder.Items[listboxRootFolder.SelectedIndex].ToString();
+			if (lstRootFolder[listboxRootFolder.SelectedIndex].relativePath.Equals("true"))
+			{
+				folderDelete = Glb.getRelativePath(folderDelete);
+			}
 			// The trailing % makes this a prefix match, deleting file records for everything under
 			// the folder before the folder row itself.
 			Glb.tableFileInformation.funcDelete("FullPath", folderDelete + "%");
@@ -195,10 +199,9 @@ namespace PersonalDocumentManage
 			dlg.relativePath = blnRelative;
 			if (blnRelative)
 			{
-				System.IO.FileInfo fileInfo = new System.IO.FileInfo(Glb.dbFilePath);
 				// Strips the database folder to rebuild the stored relative key used to find the
 				// row on update.
-				pathSelected= folder.Replace(fileInfo.DirectoryName, "");
+				pathSelected= Glb.getRelativePath(folder);
 			}
 			else
 			{
