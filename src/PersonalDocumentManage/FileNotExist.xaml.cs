@@ -159,7 +159,7 @@ namespace PersonalDocumentManage
                     {
                         if (fi.Name.Equals(cd.name))
                         {
-                            string pathInDb = fi.FullName;
+                            string pathInDb = fi.FullName.Replace("\\", "/");
                             if (cd.relativePath)
                             {
                                 pathInDb = Glb.getRelativePath(pathInDb);
@@ -243,7 +243,7 @@ namespace PersonalDocumentManage
                 {
                     if (fi.Name.Equals(cd.name))
                     {
-                        string pathInDb = sFullPath;
+                        string pathInDb = sFullPath.Replace("\\", "/");
                         if (cd.relativePath)
                         {
                             pathInDb = Glb.getRelativePath(sFullPath);

@@ -970,7 +970,8 @@ namespace PersonalDocumentManage
                 for (int i = 0; i < Glb.tableFileInformation.funcGetDataRows(); i++)
                 {
                     string path = Glb.tableFileInformation.funcGetStringValue(i, Glb.columnFileInformationFullPath);
-                    if (funcCheckPathRelative(path))
+                    bool bolRelative = funcCheckPathRelative(path);
+                    if (bolRelative)
                     {
                         path = Glb.getFullPath(path);
                     }
@@ -978,7 +979,7 @@ namespace PersonalDocumentManage
                     // table is converted to absolute first to avoid adding the same file twice.
                     if (!funcCheckPathExist(path))
                     {
-                        lstData.Add(new clsData(path));
+                        lstData.Add(new clsData(path) { relativePath = bolRelative });
                     }
                 }
             }
@@ -987,13 +988,14 @@ namespace PersonalDocumentManage
             for (int i = 0; i < Glb.tableFileInformation.funcGetDataRows(); i++)
             {
                 string path = Glb.tableFileInformation.funcGetStringValue(i, Glb.columnFileInformationFullPath);
-                if (funcCheckPathRelative(path))
+                bool bolRelative = funcCheckPathRelative(path);
+                if (bolRelative)
                 {
                     path = Glb.getFullPath(path);
                 }
                 if (!funcCheckPathExist(path))
                 {
-                    lstData.Add(new clsData(path));
+                    lstData.Add(new clsData(path) { relativePath = bolRelative });
                 }
             }
             ButtonCloseSearch.Visibility = Visibility.Visible;
@@ -1387,13 +1389,14 @@ namespace PersonalDocumentManage
             }
 
 
-            // Keeps only the three most recent libraries in the table: after sorting by open time
-            // descending, every row older than the third one is deleted. Entries with the same
-            // time as the third survive.
+            // Keeps only the recentLibraryNum most recent libraries in the table: after sorting by
+            // open time descending, every row older than the last kept one is deleted. Entries with
+            // the same time as that row survive.
+            int recentLibraryNum = Properties.Settings.Default.recentLibraryNum;
             Glb.tableConfigRecentLibrary.funcReadAll(Glb.columnRecentLibraryOpenTime,true);
-            if (Glb.tableConfigRecentLibrary.funcGetDataRows()>2)
+            if (Glb.tableConfigRecentLibrary.funcGetDataRows() >= recentLibraryNum)
             {
-                string time = Glb.tableConfigRecentLibrary.funcGetStringValue(2, Glb.columnRecentLibraryOpenTime);
+                string time = Glb.tableConfigRecentLibrary.funcGetStringValue(recentLibraryNum - 1, Glb.columnRecentLibraryOpenTime);
                 // The # delimiters are the Access date-literal syntax; the time string comes from
                 // DateTime.ToString and is read back in the current culture's format.
                 string condition = Glb.columnRecentLibraryOpenTime + " < #" + time + "#";

@@ -219,15 +219,14 @@ namespace PersonalDocumentManage
 			string message = "由于更改筛选字符串，包括 ";
 			List<string> lst = Glb.funcSplitFilterString(filter);
 			// Counts records of each file type dropped from the filter, e.g. old "*.doc|*.pdf" and
-			// new "*.pdf" counts paths matching the folder, then anything, then "*.doc".
+			// new "*.pdf" counts paths matching the stored root, then anything, then ".doc".
 			for (int i = 0; i < lstFilterOld.Count; i++)
 			{
 				if (!lst.Contains(lstFilterOld[i]))
 					{
-					// The pattern is the folder, %, then the filter entry, so the entry's own
-					// characters are matched literally except for the wildcards the query treats
-					// specially.
-					Glb.tableFileInformation.funcReadLikeString(Glb.columnFileInformationFullPath, fullPath + "%" + lstFilterOld[i]);
+					// The pattern is the stored root, %, then the filter entry with its * turned into
+					// the % of LIKE, e.g. "/docs%%.doc".
+					Glb.tableFileInformation.funcReadLikeString(Glb.columnFileInformationFullPath, pathSelected + "%" + lstFilterOld[i].Replace("*", "%"));
 					int countItem = Glb.tableFileInformation.funcGetDataRows();
 					if (countItem > 0)
 					{
@@ -251,7 +250,7 @@ namespace PersonalDocumentManage
 					{
 						if (!lst.Contains(lstFilterOld[i]))
 						{
-							Glb.tableFileInformation.funcDelete(Glb.columnFileInformationFullPath, fullPath + "%" + lstFilterOld[i]);
+							Glb.tableFileInformation.funcDelete(Glb.columnFileInformationFullPath, pathSelected + "%" + lstFilterOld[i].Replace("*", "%"));
 						}
 
 					}
