@@ -77,8 +77,7 @@ namespace PersonalDocumentManage
         }
 
         /// <summary>
-        /// Sets the tables on dbFilePath and the recent-library table on the config file, creating
-        /// that table the first time.
+        /// Sets the tables on dbFilePath and, through funcConfigIni, the recent-library table.
         /// </summary>
         public static void funcDbIni()
         {
@@ -86,6 +85,15 @@ namespace PersonalDocumentManage
             tableFixedLabel = new clsAccessTable(dbFilePath, tableNameFixedLabel);
             tableRootFolder = new clsAccessTable(dbFilePath, tableNameRootFolder);
             tableRecentLabel = new clsAccessTable(dbFilePath, tableNameRecentLabel);
+            funcConfigIni();
+        }
+
+        /// <summary>
+        /// Sets the recent-library table on the config file, creating it the first time; the
+        /// constructor calls it at start, before any library is open.
+        /// </summary>
+        public static void funcConfigIni()
+        {
             tableConfigRecentLibrary = new clsAccessTable(configFilePath, tableNameConfigRecentLibrary);
             if (!tableConfigRecentLibrary.checkTableExist())
             {

@@ -52,7 +52,7 @@ namespace PersonalDocumentManage
             }
             catch (Exception) { }
 
-            try { Glb.tableConfigSettings = new clsAccessTable(Glb.configFilePath, Glb.tableNameConfigSettings); }
+            try { Glb.tableConfigSettings = new clsAccessTable(Glb.configFilePath, Glb.tableNameConfigSettings); Glb.funcConfigIni(); }
             catch (Exception) { }
 
             DataGridDetail.ItemsSource = lstData;
