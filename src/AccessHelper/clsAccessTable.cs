@@ -38,6 +38,7 @@ namespace AccessHelper
 
             ADOX.Catalog cat = (ADOX.Catalog)Activator.CreateInstance(objClassType);
             cat.Create("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + filePath + ";Jet OLEDB:Database Password = YOUR_DB_PASSWORD;");
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(cat);
             return;
         }
 
@@ -58,7 +59,7 @@ namespace AccessHelper
                 System.Data.OleDb.OleDbCommand cmdApply = conn.CreateCommand();
                 cmdApply.CommandText = "select * from " + tableName;
                 OleDbDataReader reader = cmdApply.ExecuteReader();//查询数据源   
-
+                conn.Close();
             }
             catch (Exception ex)
             {
@@ -610,12 +611,6 @@ namespace AccessHelper
             for (int i = 0; i < lstValue.Count; i++)
             {
                 string value = lstValue[i];
-
-                if (value.Contains("'") || value.Contains("\""))
-                {
-                    conn.Close();
-                    return;
-                }
 
                 cmd.CommandText += "?";
                 cmd.Parameters.AddWithValue("?", value);

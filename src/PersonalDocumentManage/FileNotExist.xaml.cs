@@ -199,7 +199,14 @@ namespace PersonalDocumentManage
 
             foreach (DirectoryInfo di in diTop.EnumerateDirectories("*"))
             {
-                funcEnumFile(di, ref fs);
+                // A subfolder the user may not read, such as one under a drive root, is skipped.
+                try
+                {
+                    funcEnumFile(di, ref fs);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
             }
         }
 

@@ -62,9 +62,7 @@ namespace PersonalDocumentManage
 		private void ButtonAdd_Click(object sender, RoutedEventArgs e)
 		{
 			string label = TextBoxLabel.Text.Trim();
-			// funcWriteValue skips a value holding a quote, which would leave the column without
-			// its row.
-			if (Glb.tableFixedLabel == null || label.Length == 0 || label.Contains("'") || label.Contains("\""))
+			if (Glb.tableFixedLabel == null || label.Length == 0)
 			{
 				return;
 			}

@@ -101,8 +101,6 @@ namespace PersonalDocumentManage
                     new List<string> { columnRecentLibraryFullPath, columnRecentLibraryOpenTime },
                     new List<string> { "text(255)", "datetime" });
             }
-            // checkTableExist leaves the connection open when the table exists.
-            tableConfigRecentLibrary.closeConn();
         }
 
         /// <summary>
@@ -151,7 +149,8 @@ namespace PersonalDocumentManage
 
         /// <summary>
         /// Every file in rootFolder and its subfolders that matches a pattern of the filter, each
-        /// once even when it matches several patterns. A missing folder gives no files.
+        /// once even when it matches several patterns. A missing folder gives no files, and a
+        /// subfolder the user may not read is skipped.
         /// </summary>
         public static IEnumerable<FileInfo> funcEnumFile(string rootFolder, string filter)
         {
@@ -162,14 +161,25 @@ namespace PersonalDocumentManage
             {
                 return files;
             }
-            foreach (string pattern in funcSplitFilterString(filter))
+            List<DirectoryInfo> folders = new List<DirectoryInfo> { root };
+            for (int i = 0; i < folders.Count; i++)
             {
-                foreach (FileInfo file in root.EnumerateFiles(pattern, SearchOption.AllDirectories))
+                try
                 {
-                    if (paths.Add(file.FullName))
+                    foreach (string pattern in funcSplitFilterString(filter))
                     {
-                        files.Add(file);
+                        foreach (FileInfo file in folders[i].EnumerateFiles(pattern))
+                        {
+                            if (paths.Add(file.FullName))
+                            {
+                                files.Add(file);
+                            }
+                        }
                     }
+                    folders.AddRange(folders[i].EnumerateDirectories());
+                }
+                catch (UnauthorizedAccessException)
+                {
                 }
             }
             return files;

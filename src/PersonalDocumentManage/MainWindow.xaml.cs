@@ -869,8 +869,8 @@ namespace PersonalDocumentManage
                         {
                             if (MessageBox.Show((this.TryFindResource("tooMuchLongFile") as string) + "\r\n（"+Glb.dbFilePath+"）","",MessageBoxButton.YesNo,MessageBoxImage.Warning) == MessageBoxResult.Yes)
                             {
-                                closeDB();
                                 Glb.tableConfigRecentLibrary.funcDelete(Glb.columnRecentLibraryFullPath, Glb.dbFilePath);
+                                closeDB();
                                 return;
                             }
                             else
@@ -1266,9 +1266,8 @@ namespace PersonalDocumentManage
                     {
                         fileInfo.Delete();
                         refreshDataBySelectedLabel();
-                        // The previous row is reselected only when the deleted index was above 1,
-                        // so deleting row 1 leaves no selection.
-                        if (index > 1)
+                        // The previous row is reselected; deleting the first row leaves no selection.
+                        if (index > 0)
                         {
                             DataGridDetail.SelectedIndex = index - 1;
                         }
@@ -1443,10 +1442,14 @@ namespace PersonalDocumentManage
         {
             MenuItem item = sender as MenuItem;
             // funcOpenLibrary already records and refreshes the recent list, so the two calls
-            // after it do the same work a second time.
+            // after it do the same work a second time. A missing library is refused and not
+            // recorded again.
             funcOpenLibrary(item.Header.ToString());
-            funcAddRecentLibrary(item.Header.ToString());
-            funcRefreshRecentLibraryMenu();
+            if (Glb.dbFilePath.Equals(item.Header.ToString()))
+            {
+                funcAddRecentLibrary(item.Header.ToString());
+                funcRefreshRecentLibraryMenu();
+            }
         }
 
 
@@ -1807,7 +1810,10 @@ namespace PersonalDocumentManage
             // Only the file information connection is closed here; the other tables keep their
             // objects, and the cleared path makes later Save As report an error.
             Glb.dbFilePath = "";
-            Glb.tableFileInformation.closeConn();
+            if (Glb.tableFileInformation != null)
+            {
+                Glb.tableFileInformation.closeConn();
+            }
             lstData.Clear();
             TreeViewLabels.Items.Clear();
             ListBoxFileDetail.Items.Clear();           

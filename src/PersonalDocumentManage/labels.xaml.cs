@@ -54,7 +54,7 @@ namespace PersonalDocumentManage
 
 			// Bool-typed labels offer only the two fixed answers; other types offer recent labels
 			// instead.
-			if (Glb.tableFixedLabel.funcGetStringValue(Glb.columnFixedLabelLabelID, fixedLabelID, Glb.columnFixedLabelLabelType).Equals("bool"))
+			if (Glb.tableFixedLabel.funcGetStringValue(Glb.columnFixedLabelLabelID, fixedLabelID, Glb.columnFixedLabelLabelType).Equals(Glb.boolInDB))
 			{
 				funcSetComboBoxLabelToBool();
 			}
@@ -130,7 +130,7 @@ namespace PersonalDocumentManage
 			{
 				return;
 			}
-			if (Glb.tableFixedLabel.funcGetStringValue(Glb.columnFixedLabelLabelID, lstID[index], Glb.columnFixedLabelLabelType).Equals("bool"))
+			if (Glb.tableFixedLabel.funcGetStringValue(Glb.columnFixedLabelLabelID, lstID[index], Glb.columnFixedLabelLabelType).Equals(Glb.boolInDB))
 			{
 				funcSetComboBoxLabelToBool();
 				// Selects the first answer only when nothing is chosen, keeping an existing
@@ -138,6 +138,16 @@ namespace PersonalDocumentManage
 				if (ComboBoxLabel.SelectedIndex < 0)
 				{
 					ComboBoxLabel.SelectedIndex = 0;
+				}
+			}
+			else
+			{
+				// Other types get the recent labels back, as in Window_Loaded.
+				ComboBoxLabel.Items.Clear();
+				Glb.tableRecentLabel.funcReadAll(Glb.columnRecentLabelLastTime, true);
+				for (int i = 0; i < Glb.tableRecentLabel.funcGetDataRows() && i < 10; i++)
+				{
+					ComboBoxLabel.Items.Add(Glb.tableRecentLabel.funcGetStringValue(i, Glb.columnRecentLabelLabel));
 				}
 			}
 		}

@@ -153,9 +153,10 @@ namespace PersonalDocumentManage
 			{
 				folderDelete = Glb.getRelativePath(folderDelete);
 			}
-			// The trailing % makes this a prefix match, deleting file records for everything under
-			// the folder before the folder row itself.
-			Glb.tableFileInformation.funcDelete("FullPath", folderDelete + "%");
+			// The trailing /% makes this a prefix match, deleting file records for everything under
+			// the folder, and not under a sibling such as "docs2" for "docs", before the folder row
+			// itself.
+			Glb.tableFileInformation.funcDelete("FullPath", folderDelete.TrimEnd('/') + "/%");
 			Glb.tableRootFolder.funcDelete("RootFolder", folderDelete);
 
 
@@ -219,14 +220,14 @@ namespace PersonalDocumentManage
 			string message = "由于更改筛选字符串，包括 ";
 			List<string> lst = Glb.funcSplitFilterString(filter);
 			// Counts records of each file type dropped from the filter, e.g. old "*.doc|*.pdf" and
-			// new "*.pdf" counts paths matching the stored root, then anything, then ".doc".
+			// new "*.pdf" counts paths matching the stored root and a slash, then anything, then ".doc".
 			for (int i = 0; i < lstFilterOld.Count; i++)
 			{
 				if (!lst.Contains(lstFilterOld[i]))
 					{
-					// The pattern is the stored root, %, then the filter entry with its * turned into
-					// the % of LIKE, e.g. "/docs%%.doc".
-					Glb.tableFileInformation.funcReadLikeString(Glb.columnFileInformationFullPath, pathSelected + "%" + lstFilterOld[i].Replace("*", "%"));
+					// The pattern is the stored root, /%, then the filter entry with its * turned into
+					// the % of LIKE, e.g. "/docs/%%.doc".
+					Glb.tableFileInformation.funcReadLikeString(Glb.columnFileInformationFullPath, pathSelected.TrimEnd('/') + "/%" + lstFilterOld[i].Replace("*", "%"));
 					int countItem = Glb.tableFileInformation.funcGetDataRows();
 					if (countItem > 0)
 					{
@@ -250,7 +251,7 @@ namespace PersonalDocumentManage
 					{
 						if (!lst.Contains(lstFilterOld[i]))
 						{
-							Glb.tableFileInformation.funcDelete(Glb.columnFileInformationFullPath, pathSelected + "%" + lstFilterOld[i].Replace("*", "%"));
+							Glb.tableFileInformation.funcDelete(Glb.columnFileInformationFullPath, pathSelected.TrimEnd('/') + "/%" + lstFilterOld[i].Replace("*", "%"));
 						}
 
 					}

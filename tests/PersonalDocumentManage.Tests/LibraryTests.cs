@@ -72,7 +72,6 @@ namespace PersonalDocumentManage.Tests
             foreach (clsAccessTable table in new[] { Glb.tableFileInformation, Glb.tableFixedLabel, Glb.tableRootFolder, Glb.tableRecentLabel, Glb.tableConfigRecentLibrary })
             {
                 Assert.True(table.checkTableExist());
-                table.closeConn();
             }
             Assert.False(new clsAccessTable(Glb.dbFilePath, "NoSuchTable").checkTableExist());
 
@@ -180,13 +179,14 @@ namespace PersonalDocumentManage.Tests
         }
 
         [Fact]
-        public void ValueWithQuoteIsNotWritten()
+        public void ValueWithQuoteIsWritten()
         {
             Glb.tableRecentLabel.funcWriteValue(
                 new List<string> { Glb.columnRecentLabelLabel, Glb.columnRecentLabelLastTime },
-                new List<string> { "it's", "2026/12/01 10:00:00" });
+                new List<string> { "it's \"red\"", "2026/12/01 10:00:00" });
             Glb.tableRecentLabel.funcReadAll();
-            Assert.Equal(0, Glb.tableRecentLabel.funcGetDataRows());
+            Assert.Equal(1, Glb.tableRecentLabel.funcGetDataRows());
+            Assert.Equal("it's \"red\"", Glb.tableRecentLabel.funcGetStringValue(0, Glb.columnRecentLabelLabel));
         }
     }
 }
