@@ -58,7 +58,7 @@ namespace PersonalDocumentManage
 			int count = Glb.tableRootFolder.funcGetDataRows();
 			for (int i = 0; i < count; i++)
 			{
-				string rootFolder = Glb.tableRootFolder.funcGetStringValue(i, "RootFolder");
+				string rootFolder = Glb.tableRootFolder.funcGetStringValue(i, Glb.columnRootFolderRootFolder);
 				string strFilter= Glb.tableRootFolder.funcGetStringValue(i, Glb.columnRootFolderFilter);
 				string relativePath = Glb.tableRootFolder.funcGetStringValue(i, Glb.columnRootFolderRelativePath);
 				if (relativePath.Equals("true"))
@@ -156,8 +156,8 @@ namespace PersonalDocumentManage
 			// The trailing /% makes this a prefix match, deleting file records for everything under
 			// the folder, and not under a sibling such as "docs2" for "docs", before the folder row
 			// itself.
-			Glb.tableFileInformation.funcDelete("FullPath", folderDelete.TrimEnd('/') + "/%");
-			Glb.tableRootFolder.funcDelete("RootFolder", folderDelete);
+			Glb.tableFileInformation.funcDelete(Glb.columnFileInformationFullPath, folderDelete.TrimEnd('/') + "/%");
+			Glb.tableRootFolder.funcDelete(Glb.columnRootFolderRootFolder, folderDelete);
 
 
 			refreshRootFolder();
