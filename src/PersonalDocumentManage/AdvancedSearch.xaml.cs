@@ -138,7 +138,7 @@ namespace PersonalDocumentManage
             int idx = cbFixed.SelectedIndex;
             if (idx < 0 || idx >= lstFixedLabel.Count) { return; }
             cbContent.Items.Clear();
-            if (lstFixedLabel[idx].type.Equals("yesno"))
+            if (lstFixedLabel[idx].type.Equals(Glb.boolInDB))
             {
                 cbSymbol.SelectedIndex = 1;
                 cbSymbol.IsEnabled = false;
@@ -265,7 +265,7 @@ namespace PersonalDocumentManage
 
             if (cbFixed.SelectedIndex >= 0 && cbLabel.Text.Length > 0)
             {
-                if (lstFixedLabel[cbFixed.SelectedIndex].type.Equals("yesno"))
+                if (lstFixedLabel[cbFixed.SelectedIndex].type.Equals(Glb.boolInDB))
                 {
                     if (cbLabel.SelectedIndex == 0)
                     {

@@ -632,7 +632,7 @@ namespace PersonalDocumentManage
                 string label = Glb.tableFileInformation.funcGetStringValue(Glb.columnFileInformationFullPath, fullPath, ("L" + fixedLabel.ID));
                 if (label.Length > 0)
                 {
-                    if (fixedLabel.type.Equals("yesno"))
+                    if (fixedLabel.type.Equals(Glb.boolInDB))
                     {
                         if (label.ToLower().Equals("true"))
                         {
@@ -1011,7 +1011,7 @@ namespace PersonalDocumentManage
             {
                 Glb.tableFileInformation.funcRead(("L" + ID), "like", "");
             }
-            else if (type.Equals("yesno"))
+            else if (type.Equals(Glb.boolInDB))
             {
                 if (label.Equals(Glb.boolTextYes))
                 {
@@ -1151,7 +1151,7 @@ namespace PersonalDocumentManage
                     lstValue.Add(fullPath);
                     Glb.tableFileInformation.funcWriteValue(lstColumn, lstValue);
                 }
-                if (type.Equals("yesno"))
+                if (type.Equals(Glb.boolInDB))
                 {
                     // Yes/no values are stored as "true"/"false"; the test is against the fixed
                     // text "是" offered by funcSetComboBoxLabelToBool, so any other choice is
@@ -1560,7 +1560,7 @@ namespace PersonalDocumentManage
             if (Glb.tableFixedLabel.funcGetStringValue(
                 Glb.columnFixedLabelLabelID,
                 lstID[index],
-                Glb.columnFixedLabelLabelType).Equals("yesno"))
+                Glb.columnFixedLabelLabelType).Equals(Glb.boolInDB))
             {
                 funcSetComboBoxLabelToBool();
             }
