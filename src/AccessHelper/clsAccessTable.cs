@@ -548,9 +548,9 @@ namespace AccessHelper
 
             if (funcGetDataRows() > 0)
             {
-                string value2 = dt.Rows[0][columnName].ToString();
+                string cellValue = dt.Rows[0][columnName].ToString();
                 int tmp = 0;
-                int.TryParse(value2, out tmp);
+                int.TryParse(cellValue, out tmp);
 
                 return tmp;
             }
@@ -697,10 +697,10 @@ namespace AccessHelper
         {
             conn.Open();
             OleDbCommand cmd = conn.CreateCommand();
-            string value2 = value.Replace('[', '%');
-            value2 = value2.Replace(']', '%');
+            string pattern = value.Replace('[', '%');
+            pattern = pattern.Replace(']', '%');
             cmd.CommandText = "delete from " + tableName + " where " + key + " like ?";//需要通配符%
-            cmd.Parameters.AddWithValue("?", value2);
+            cmd.Parameters.AddWithValue("?", pattern);
 
             cmd.ExecuteNonQuery();
 

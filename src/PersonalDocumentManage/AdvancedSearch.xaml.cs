@@ -44,14 +44,14 @@ namespace PersonalDocumentManage
         public AdvancedSearch()
         {
             InitializeComponent();
-            funcfIni();
+            funcIni();
         }
 
         /// <summary>
         /// Resets the form. Clearing a label box's items drops its selection, so only row 0 gets a
         /// label back and rows 1 to 4 stay blank until chosen.
         /// </summary>
-        private void funcfIni()
+        private void funcIni()
         {
             // Row 0's operator is never read by the search; its result is the starting set.
             ComboBoxOption_0.SelectedIndex = 0;
@@ -101,39 +101,39 @@ namespace PersonalDocumentManage
 
         private void ButtonClear_Click(object sender, RoutedEventArgs e)
         {
-            funcfIni();
+            funcIni();
         }
 
         private void ComboBoxFixedLabel_0_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            setSmybolContent(ComboBoxFixedLabel_0, ComboBoxSymbol_0, ComboBoxContent_0 );
+            setSymbolContent(ComboBoxFixedLabel_0, ComboBoxSymbol_0, ComboBoxContent_0 );
         }
 
         private void ComboBoxFixedLabel_1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            setSmybolContent(ComboBoxFixedLabel_1, ComboBoxSymbol_1, ComboBoxContent_1);
+            setSymbolContent(ComboBoxFixedLabel_1, ComboBoxSymbol_1, ComboBoxContent_1);
         }
 
         private void ComboBoxFixedLabel_2_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            setSmybolContent(ComboBoxFixedLabel_2, ComboBoxSymbol_2, ComboBoxContent_2);
+            setSymbolContent(ComboBoxFixedLabel_2, ComboBoxSymbol_2, ComboBoxContent_2);
         }
 
         private void ComboBoxFixedLabel_3_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            setSmybolContent(ComboBoxFixedLabel_3, ComboBoxSymbol_3, ComboBoxContent_3);
+            setSymbolContent(ComboBoxFixedLabel_3, ComboBoxSymbol_3, ComboBoxContent_3);
         }
 
         private void ComboBoxFixedLabel_4_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            setSmybolContent(ComboBoxFixedLabel_4, ComboBoxSymbol_4, ComboBoxContent_4);
+            setSymbolContent(ComboBoxFixedLabel_4, ComboBoxSymbol_4, ComboBoxContent_4);
         }
 
         /// <summary>
         /// A yes/no label fixes the symbol to Equals and offers only the two texts. Item 0 is yes,
         /// which funcSearch turns into "true". Other labels go back to Contains and free text.
         /// </summary>
-        private void setSmybolContent(ComboBox cbFixed, ComboBox cbSymbol, ComboBox cbContent)
+        private void setSymbolContent(ComboBox cbFixed, ComboBox cbSymbol, ComboBox cbContent)
         {
             int idx = cbFixed.SelectedIndex;
             if (idx < 0 || idx >= lstFixedLabel.Count) { return; }
@@ -306,20 +306,20 @@ namespace PersonalDocumentManage
         /// </summary>
         private List<string> funcUnionSearchResult(List<string> lst1, List<string> lst2, ComboBox cbOption)
         {
-            List<string> a1 = new List<string>();
+            List<string> lstResult = new List<string>();
             if (cbOption.SelectedIndex == 0)
             {
-                a1 = lst1.Intersect(lst2).ToList();
+                lstResult = lst1.Intersect(lst2).ToList();
             }
             if (cbOption.SelectedIndex == 1)
             {
-                a1 = lst1.Union(lst2).ToList();
+                lstResult = lst1.Union(lst2).ToList();
             }
             if (cbOption.SelectedIndex == 2)
             {
-                a1 = lst1.Except(lst2).ToList();
+                lstResult = lst1.Except(lst2).ToList();
             }
-            return a1;
+            return lstResult;
         }
 
         /// <summary>
