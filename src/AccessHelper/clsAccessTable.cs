@@ -610,10 +610,8 @@ namespace AccessHelper
 
             for (int i = 0; i < lstValue.Count; i++)
             {
-                string value = lstValue[i];
-
                 cmd.CommandText += "?";
-                cmd.Parameters.AddWithValue("?", value);
+                cmd.Parameters.AddWithValue("?", lstValue[i]);
                 if (i < lstValue.Count - 1)
                 {
                     cmd.CommandText += ",";

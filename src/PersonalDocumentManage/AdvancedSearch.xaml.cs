@@ -182,10 +182,10 @@ namespace PersonalDocumentManage
                 if (sLabel.Equals(cbFixed.Items[iFixedLabelIndex].ToString()))
                 {
                     string ID = Glb.tableFixedLabel.funcGetStringValue(j, Glb.columnFixedLabelLabelID);
-                    Glb.tableFileInformation.funcReadLikeString("L"+ ID.ToString(),"");
+                    Glb.tableFileInformation.funcReadLikeString("L"+ ID,"");
                     for (int l = 0; l < Glb.tableFileInformation.funcGetDataRows(); l++)
                     {
-                        sLabel = Glb.tableFileInformation.funcGetStringValue(l, "L" + ID.ToString());
+                        sLabel = Glb.tableFileInformation.funcGetStringValue(l, "L" + ID);
                         if (sLabel.Length > 0)
                         {
                             bool bDuplicated = false;
@@ -221,8 +221,7 @@ namespace PersonalDocumentManage
     /// </summary>
     private void ButtonSearch_Click(object sender, RoutedEventArgs e)
         {
-            List<string> lst1 = new List<string>();
-            lst1 = funcSearch(ComboBoxFixedLabel_0, ComboBoxSymbol_0, ComboBoxContent_0);
+            List<string> lst1 = funcSearch(ComboBoxFixedLabel_0, ComboBoxSymbol_0, ComboBoxContent_0);
 
             // A row joins only when it has both an operator and some text. A blank row is skipped
             // rather than treated as an empty set.

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -12,7 +11,7 @@ using AccessHelper;
 
 namespace PersonalDocumentManage
 {
-    public partial class MainWindow : Window, IComponentConnector
+    public partial class MainWindow : Window
     {
         private List<int> lstSelectedDataIndex;
         private DateTime dateTimeStart;
@@ -39,14 +38,10 @@ namespace PersonalDocumentManage
                 // from resources; errors leave them unset.
                 int languageIndex = Properties.Settings.Default.languageIndex;
                 changeLanguage(languageIndex);
-                string txt = this.TryFindResource("typeText") as string;
-                Glb.fixedLabelTypeName[0] = txt;
-                txt = this.TryFindResource("typeInteger") as string;
-                Glb.fixedLabelTypeName[1] = txt;
-                txt = this.TryFindResource("typeFloat") as string;
-                Glb.fixedLabelTypeName[2] = txt;
-                txt = this.TryFindResource("typeYesno") as string;
-                Glb.fixedLabelTypeName[3] = txt;
+                Glb.fixedLabelTypeName[0] = this.TryFindResource("typeText") as string;
+                Glb.fixedLabelTypeName[1] = this.TryFindResource("typeInteger") as string;
+                Glb.fixedLabelTypeName[2] = this.TryFindResource("typeFloat") as string;
+                Glb.fixedLabelTypeName[3] = this.TryFindResource("typeYesno") as string;
                 Glb.boolTextYes = this.TryFindResource("yes") as string;
                 Glb.boolTextNo = this.TryFindResource("no") as string;
             }
@@ -249,7 +244,7 @@ namespace PersonalDocumentManage
                 if (item.Tag.Equals("fixedLabel"))
                 {
                     string ID = Glb.tableFixedLabel.funcGetStringValue(Glb.columnFixedLabelLabel, item.Header.ToString(), Glb.columnFixedLabelLabelID);
-                    List<string> lstPath = funcSearchLabel(ID.ToString(), "");
+                    List<string> lstPath = funcSearchLabel(ID, "");
                     foreach (string path in lstPath)
                     {
                         bool bolRelative = funcCheckPathRelative(path);
@@ -437,10 +432,10 @@ namespace PersonalDocumentManage
                 {
                     // Lists every distinct non-empty value of this label column as a child,
                     // dropping duplicates by header text.
-                    Glb.tableFileInformation.funcReadLikeString(("L" + ID.ToString()), "");
+                    Glb.tableFileInformation.funcReadLikeString(("L" + ID), "");
                     for (int j = 0; j < Glb.tableFileInformation.funcGetDataRows(); j++)
                     {
-                        label = Glb.tableFileInformation.funcGetStringValue(j, ("L" + ID.ToString()));
+                        label = Glb.tableFileInformation.funcGetStringValue(j, ("L" + ID));
                         if (label.Length != 0)
                         {
                             bool bolHas = false;
@@ -575,9 +570,7 @@ namespace PersonalDocumentManage
 
         private void funcGetSelectedIndex()
         {
-            // The one-element array is replaced by the out parameter; its length only matters if
-            // nothing is selected.
-            int[] intCurRow = new int[1];
+            int[] intCurRow;
             GetMultiRowNum(DataGridDetail, out intCurRow);
             lstSelectedDataIndex = intCurRow.ToList();
         }
@@ -1577,10 +1570,10 @@ namespace PersonalDocumentManage
                     if (label.Equals(ComboBoxFixedLabel.Items[index].ToString()))
                     {
                         string ID = Glb.tableFixedLabel.funcGetStringValue(i, Glb.columnFixedLabelLabelID);
-                        Glb.tableFileInformation.funcReadLikeString(("L" + ID.ToString()), "");
+                        Glb.tableFileInformation.funcReadLikeString(("L" + ID), "");
                         for (int j = 0; j < Glb.tableFileInformation.funcGetDataRows(); j++)
                         {
-                            label = Glb.tableFileInformation.funcGetStringValue(j, ("L" + ID.ToString()));
+                            label = Glb.tableFileInformation.funcGetStringValue(j, ("L" + ID));
                             if (label.Length != 0)
                             {
                                 bool hasFlag = false;
