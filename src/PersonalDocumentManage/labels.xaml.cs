@@ -60,20 +60,7 @@ namespace PersonalDocumentManage
 			}
 			else
 			{
-				ComboBoxLabel.Items.Clear();
-				// Rows are read sorted by last use, so the loop below takes the ten most recent
-				// labels.
-				Glb.tableRecentLabel.funcReadAll(Glb.columnRecentLabelLastTime, true);
-				for (int i = 0; i < Glb.tableRecentLabel.funcGetDataRows(); i++)
-				{
-					if (i >=10)
-					{
-						break;
-					}
-					ComboBoxLabel.Items.Add(Glb.tableRecentLabel.funcGetStringValue(i, Glb.columnRecentLabelLabel));
-				}
-
-
+				funcSetComboBoxLabelToRecent();
 			}
 
 			// Set after the items are filled, because clearing the items would otherwise wipe the
@@ -142,13 +129,23 @@ namespace PersonalDocumentManage
 			}
 			else
 			{
-				// Other types get the recent labels back, as in Window_Loaded.
-				ComboBoxLabel.Items.Clear();
-				Glb.tableRecentLabel.funcReadAll(Glb.columnRecentLabelLastTime, true);
-				for (int i = 0; i < Glb.tableRecentLabel.funcGetDataRows() && i < 10; i++)
+				funcSetComboBoxLabelToRecent();
+			}
+		}
+
+		private void funcSetComboBoxLabelToRecent()
+		{
+			ComboBoxLabel.Items.Clear();
+			// Rows are read sorted by last use, so the loop below takes the ten most recent
+			// labels.
+			Glb.tableRecentLabel.funcReadAll(Glb.columnRecentLabelLastTime, true);
+			for (int i = 0; i < Glb.tableRecentLabel.funcGetDataRows(); i++)
+			{
+				if (i >=10)
 				{
-					ComboBoxLabel.Items.Add(Glb.tableRecentLabel.funcGetStringValue(i, Glb.columnRecentLabelLabel));
+					break;
 				}
+				ComboBoxLabel.Items.Add(Glb.tableRecentLabel.funcGetStringValue(i, Glb.columnRecentLabelLabel));
 			}
 		}
 
