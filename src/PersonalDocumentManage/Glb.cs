@@ -77,7 +77,8 @@ namespace PersonalDocumentManage
         }
 
         /// <summary>
-        /// Sets the tables on dbFilePath and, through funcConfigIni, the recent-library table.
+        /// Sets the tables on dbFilePath; the recent-library table is set once at start by
+        /// funcConfigIni.
         /// </summary>
         public static void funcDbIni()
         {
@@ -85,7 +86,6 @@ namespace PersonalDocumentManage
             tableFixedLabel = new clsAccessTable(dbFilePath, tableNameFixedLabel);
             tableRootFolder = new clsAccessTable(dbFilePath, tableNameRootFolder);
             tableRecentLabel = new clsAccessTable(dbFilePath, tableNameRecentLabel);
-            funcConfigIni();
         }
 
         /// <summary>

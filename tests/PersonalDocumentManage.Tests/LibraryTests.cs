@@ -11,8 +11,8 @@ using Xunit;
 namespace PersonalDocumentManage.Tests
 {
     /// <summary>
-    /// Each test opens a new library in its own folder, as File > New Library does: newTemplate,
-    /// then funcDbIni. The empty files stand for what ADOX creates on Windows (stubs/ADOX.cs).
+    /// Each test starts as the window does, with funcConfigIni, and opens a new library in its own
+    /// folder, as File > New Library does: newTemplate, then funcDbIni. The empty files stand for what ADOX creates on Windows (stubs/ADOX.cs).
     /// </summary>
     public class LibraryTests : IDisposable
     {
@@ -25,6 +25,7 @@ namespace PersonalDocumentManage.Tests
             Glb.configFilePath = Path.Combine(folder, "config.mdb");
             File.WriteAllBytes(Glb.dbFilePath, new byte[0]);
             File.WriteAllBytes(Glb.configFilePath, new byte[0]);
+            Glb.funcConfigIni();
             Glb.newTemplate(Glb.dbFilePath);
             Glb.funcDbIni();
         }
@@ -78,6 +79,8 @@ namespace PersonalDocumentManage.Tests
             Glb.tableConfigRecentLibrary.funcWriteValue(
                 new List<string> { Glb.columnRecentLibraryFullPath, Glb.columnRecentLibraryOpenTime },
                 new List<string> { Glb.dbFilePath, "2026-12-01 10:00:00" });
+            // The next start keeps the recent libraries.
+            Glb.funcConfigIni();
             Glb.funcDbIni();
             Glb.tableConfigRecentLibrary.funcReadAll();
             Assert.Equal(1, Glb.tableConfigRecentLibrary.funcGetDataRows());
